@@ -208,7 +208,7 @@ namespace LuceneDriver
         /// </summary>
         ~LuceneSearcherImpl()
         {
-            luceneIndexDirectory.Close();
+            luceneIndexDirectory?.Close();
         }
 
         public IEnumerable Hits()

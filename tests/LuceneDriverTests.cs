@@ -49,6 +49,14 @@ public class LuceneDriverTests
     }
 
     [Fact]
+    public void SearcherThatFailedToOpenItsIndexIsFinalizedWithoutCrashing()
+    {
+        Assert.ThrowsAny<Exception>(() => new LuceneDriverImpl().Search("text", "apple"));
+        GC.Collect();
+        GC.WaitForPendingFinalizers();
+    }
+
+    [Fact]
     public void RegexMatchesTheAnalysedLowerCaseTerms()
     {
         var driver = Write(true, true, "Apple Pie", "Pear Tart");
