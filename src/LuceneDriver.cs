@@ -191,13 +191,12 @@ namespace LuceneDriver
 
             // A very large cap stands in for "all hits"; every match is materialized up front,
             // ordered by descending score.
-            var fHits = searcher.Search(qry, 10000000).ScoreDocs;
+            var scoreDocs = searcher.Search(qry, 10000000).ScoreDocs;
 
             this.fHits = new List<ILuceneSearchHit>();
-            for (int i = 0; i < fHits.Count(); i++)
+            for (int i = 0; i < scoreDocs.Count(); i++)
             {
-                var score = fHits[i].Score;
-                this.fHits.Add(new LuceneSearchHitImpl(searcher, fHits[i].Doc, score));
+                this.fHits.Add(new LuceneSearchHitImpl(searcher, scoreDocs[i].Doc, scoreDocs[i].Score));
             }
 
         }
