@@ -169,21 +169,21 @@ namespace LuceneDriver
         private List<ILuceneSearchHit> fHits;
         private Directory luceneIndexDirectory;
         private IndexSearcher searcher;
-        public LuceneSearcherImpl(string IndexPath, FlexLucene.Analysis.Analyzer analyzer, string Fields, string Query, bool IsRegEx)
+        public LuceneSearcherImpl(string IndexPath, FlexLucene.Analysis.Analyzer analyzer, string MainField, string Query, bool IsRegEx)
         {
             // Each searcher opens its own directory and reader, so it sees the index as committed
             // at this moment.
             luceneIndexDirectory = FSDirectory.Open(new java.io.File(IndexPath).toPath());
             IndexReader reader = DirectoryReader.Open(luceneIndexDirectory);
             this.searcher = new IndexSearcher(reader);
-            var queryParser = new FlexLucene.Queryparser.Classic.QueryParser(Fields, analyzer);
+            var queryParser = new FlexLucene.Queryparser.Classic.QueryParser(MainField, analyzer);
 
             Query qry;
             // In regex mode the pattern is matched against indexed terms of the single field,
             // bypassing the analyzer, so it must match the token form produced by
             // StandardAnalyzer.
             if (IsRegEx)
-                qry = new RegexpQuery(new Term(Fields, Query));
+                qry = new RegexpQuery(new Term(MainField, Query));
             else
                 qry = queryParser.Parse(Query);
 
@@ -274,9 +274,9 @@ namespace LuceneDriver
             luceneIndexDirectory.Close();
         }
 
-        public ILuceneSearcher Search(string Fields, string Query)
+        public ILuceneSearcher Search(string MainField, string Query)
         {
-            return new LuceneSearcherImpl(indexPath, analyzer, Fields, Query, false);
+            return new LuceneSearcherImpl(indexPath, analyzer, MainField, Query, false);
         }
 
         public ILuceneSearcher Regex(string MainField, string Query)
